@@ -10,6 +10,7 @@ namespace Rendario.Applications.SAL.Imaging
     using Rendario.Applications.SAL;
     using Rendario.Applications.SAL.Beams;
     using Rendario.Applications.SAL.Infrastructure;
+    using Rendario.Applications.SAL.Resources.Properties;
     using Rendario.Common;
     using Rendario.Common.Metadata;
     using Rendario.Common.Metadata.Interfaces.Quantified;
