@@ -565,7 +565,7 @@ namespace Rendario.Applications.SAL.Imaging
             }
 
             // Make necessary changes to the SimulatedDataSource objects.
-            DataSimulation.DwellTimes[BeamType.IonBeam] = settings.DwellTime;
+            DataSimulation.DwellTimes[this.imagingSourceType] = settings.DwellTime;
         }
 
         #region Implementation of IMicroscopeControl interface (not used on offline)
