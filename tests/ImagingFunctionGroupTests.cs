@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using Rendario.Applications.SAL.Imaging;
 using Rendario.Common.Metadata;
 using Xunit;
@@ -52,6 +54,22 @@ namespace Imaging.Tests
 
             Assert.Equal(sources, images.Keys);
             Assert.All(images.Values, image => Assert.Equal(320, image.RawImage.Width));
+        }
+
+        [Fact]
+        public void MultiGrabsRefuseBadListsAndSquareResolutions()
+        {
+            var imaging = TestMicroscope.Build();
+            var settings = TestMicroscope.Settings(640, 480);
+            var detector = imaging.DetectorManager.AvailableDetectors(BeamType.Electron)[0];
+            var source = imaging.ImageDataSourceManager.GetDefaultImageDataSource(BeamType.Electron);
+
+            Assert.Throws<ArgumentOutOfRangeException>(() => imaging.GrabImage(BeamType.Electron, settings, new List<Detector>()));
+            Assert.Throws<ArgumentOutOfRangeException>(() => imaging.GrabImage(BeamType.Electron, settings, Enumerable.Repeat(detector, 5).ToList()));
+            Assert.Throws<ArgumentException>(() => imaging.GrabImage(BeamType.Electron, settings, new List<Detector> { detector, detector }));
+            Assert.Throws<ArgumentException>(() => imaging.GrabImage(BeamType.Electron, TestMicroscope.Settings(512, 512), new List<Detector> { detector }));
+            Assert.Throws<ArgumentOutOfRangeException>(() => imaging.GrabImage(settings, new List<IImageDataSource>()));
+            Assert.Throws<ArgumentException>(() => imaging.GrabImage(TestMicroscope.Settings(512, 512), new List<IImageDataSource> { source }));
         }
     }
 }
