@@ -46,7 +46,7 @@ namespace Rendario.Applications.SAL.Imaging
             catch (Exception ex)
             {
                 salException = new SALImagingException("Cannot grab image", ex);
-                ExceptionPolicy.HandleException(salException, "SalInterfaceExceptionPolicy");
+                ExceptionPolicy.HandleException(salException, Constants.SalInterfaceExceptionPolicy);
                 // Rethrowing the wrapper means a policy that only logs still leaves the caller
                 // with SALImagingException.
                 throw salException;
@@ -69,7 +69,7 @@ namespace Rendario.Applications.SAL.Imaging
             catch (Exception ex)
             {
                 salException = new SALImagingException("Cannot grab image", ex);
-                ExceptionPolicy.HandleException(salException, "SalInterfaceExceptionPolicy");
+                ExceptionPolicy.HandleException(salException, Constants.SalInterfaceExceptionPolicy);
                 throw salException;
             }   
         }
@@ -130,7 +130,7 @@ namespace Rendario.Applications.SAL.Imaging
             catch (Exception ex)
             {
                 salException = new SALImagingException("Cannot grab image", ex);
-                ExceptionPolicy.HandleException(salException, "SalInterfaceExceptionPolicy");
+                ExceptionPolicy.HandleException(salException, Constants.SalInterfaceExceptionPolicy);
                 throw salException;
             }  
         }

@@ -66,7 +66,7 @@ namespace Rendario.Applications.SAL.Imaging
 
         #region methods
 
-        [TagAttribute("SalInterfaceMethod")]
+        [TagAttribute(Constants.SalInterfaceMethod)]
         public AdornedImage GrabImage(BeamType imagingSourceType, ImageGrabSettings grabSettings)
         {
             // The default data source for the given beam performs the grab, so the settings are
@@ -81,7 +81,7 @@ namespace Rendario.Applications.SAL.Imaging
         /// <param name="grabSettings">image grab settings.</param>
         /// <param name="detector">detector.</param>
         /// <returns>image.</returns>
-        [TagAttribute("SalInterfaceMethod")]
+        [TagAttribute(Constants.SalInterfaceMethod)]
         public AdornedImage GrabImage(BeamType imagingSourceType, ImageGrabSettings grabSettings, Detector detector)
         {
             return ImageDataSourceManager.GetDefaultImageDataSource(imagingSourceType).GrabImage(grabSettings);
