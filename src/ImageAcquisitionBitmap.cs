@@ -97,7 +97,7 @@ namespace Rendario.Applications.SAL.Imaging
             MemoryStream memoryStream = new MemoryStream(System.Convert.FromBase64String(dummyMementoString));
             // The resource is Base64 text that holds the serialized MementoItemCollection XML. A
             // malformed resource throws FormatException or InvalidOperationException here.
-            MementoItemCollection itemCollection = (MementoItemCollection)(xs.Deserialize(memoryStream));
+            MementoItemCollection itemCollection = (MementoItemCollection)xs.Deserialize(memoryStream);
             return new Memento(itemCollection);
         }
     }

@@ -820,8 +820,7 @@ namespace Rendario.Applications.SAL.Imaging
 
             // This goes through GrabImage, so getting a copy also stores these settings and sets
             // settingsSet.
-            AdornedImage img = this.GrabImage(settings);
-            return img;
+            return this.GrabImage(settings);
         }
 
         public RawImage GetImageWithoutContext(GetImageValidation val, int framecount, double timeout, int bits)

@@ -92,15 +92,15 @@ namespace Rendario.Applications.SAL.Imaging
                 case BeamType.IonBeam:
                     // These indices (0, 5, 10, 15) are hard-coded and do not follow the StartIndex
                     // constants (0, 4, 8, 12).
-                    index = 0 + 5;
+                    index = 5;
                     break;
 
                 case BeamType.OpticalBeam:
-                    index = 0 + 10;
+                    index = 10;
                     break;
 
                 case BeamType.InfraredBeam:
-                    index = 0 + 15;
+                    index = 15;
                     break;
 
                 // Types not listed are reported through the exception policy and then thrown.

@@ -157,8 +157,8 @@ namespace Rendario.Applications.SAL.Imaging
         internal static bool IsBigSnapshot(ImageGrabSettings grabSettings)
         {
             // A BigSnapshot is defined by having a square scan resolution.
-            var scanresolution = ((ImageGrabSettingsBasic)grabSettings).ScanResolution;
-            return (scanresolution.Width == ((ImageGrabSettingsBasic)grabSettings).ScanResolution.Height);
+            var scanResolution = ((ImageGrabSettingsBasic)grabSettings).ScanResolution;
+            return scanResolution.Width == scanResolution.Height;
         }
 
         #endregion
