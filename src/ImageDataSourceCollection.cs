@@ -11,7 +11,7 @@ namespace Rendario.Applications.SAL.Imaging
 
         private int defaultImageDataSourceIndex;
 
-        private ImageDataSource[] ImageDataSources = new ImageDataSource[ImageDataSourceCollection.maxImageDataSources];
+        private ImageDataSource[] imageDataSources = new ImageDataSource[maxImageDataSources];
 
         internal ImageDataSourceCollection(int defaultImageDataSourceIndex)
         {
@@ -29,12 +29,12 @@ namespace Rendario.Applications.SAL.Imaging
             get
             {
                 // Returns null until the slot has been set.
-                return this.ImageDataSources[this.defaultImageDataSourceIndex];
+                return this.imageDataSources[this.defaultImageDataSourceIndex];
             }
 
             set
             {
-                this.ImageDataSources[this.defaultImageDataSourceIndex] = value;
+                this.imageDataSources[this.defaultImageDataSourceIndex] = value;
             }
         }
     }
