@@ -186,12 +186,12 @@ namespace Rendario.Applications.SAL.Imaging
         /// are in pixels, and specified with origin at the center of the image.
         /// The area will be modified to fit in the scan area and to meet size alignment requirements.</param>
         /// <returns>A valid <see cref="Rendario.Imaging.RawImage"/> of the requested attributes.</returns>
-        public Rendario.Imaging.RawImage GetImageWithoutContext(GetImageValidation val, int framecount, double timeout, int bits, Rectangle reducedArea)
+        public RawImage GetImageWithoutContext(GetImageValidation val, int framecount, double timeout, int bits, Rectangle reducedArea)
         {
             //// Simulation code...
             Bitmap fullImage = DataSimulation.GetElectronImage();
 
-            Rendario.Imaging.RawImage image = new Rendario.Imaging.RawImage(fullImage); 
+            RawImage image = new RawImage(fullImage); 
             // The crop always starts at the image origin and uses only the width and height of
             // reducedArea, so its X and Y are not used. Example: a 100 x 80 area gives the
             // top-left 100 x 80 pixels.
@@ -224,12 +224,12 @@ namespace Rendario.Applications.SAL.Imaging
         /// are in pixels, and specified with origin at the center of the image.
         /// The area will be modified to fit in the scan area and to meet size alignment requirements.</param>
         /// <returns>A valid <see cref="Rendario.Imaging.RawImage"/> of the requested attributes.</returns>
-        public Rendario.Imaging.RawImage GetImageWithoutContext(GetImageValidation val, int framecount, double timeout, Rectangle reducedArea)
+        public RawImage GetImageWithoutContext(GetImageValidation val, int framecount, double timeout, Rectangle reducedArea)
         {
             //// Simulation code...
             Bitmap fullImage = DataSimulation.GetElectronImage();
 
-            Rendario.Imaging.RawImage image = new Rendario.Imaging.RawImage(fullImage);
+            RawImage image = new RawImage(fullImage);
             // The same origin-based crop as the overload with bit depth, but the image keeps its
             // own bit depth.
             image = ImgProc.GetIRawImageProcessing().Conversions.Copy(image, new Rectangle(0, 0, reducedArea.Width, reducedArea.Height));
@@ -299,7 +299,7 @@ namespace Rendario.Applications.SAL.Imaging
         /// A field initializer, so the simulated electron image is loaded as each instance is
         /// built, before the constructor body runs.
         /// </summary>
-        private Rendario.Imaging.RawImage rendarioElectronRawImage = new Rendario.Imaging.RawImage(DataSimulation.GetElectronImage());
+        private RawImage rendarioElectronRawImage = new RawImage(DataSimulation.GetElectronImage());
 
         /// <summary>
         /// Grab image data from the associated imaging data source.
@@ -307,7 +307,7 @@ namespace Rendario.Applications.SAL.Imaging
         /// <param name="grabSettings">The grab settings.</param>
         /// <returns>Image.</returns>
         [TagAttribute(Constants.SalInterfaceMethod)]
-        public Rendario.Imaging.AdornedImage GrabImage(ImageGrabSettings grabSettings)
+        public AdornedImage GrabImage(ImageGrabSettings grabSettings)
         {
             try
             {
@@ -337,7 +337,7 @@ namespace Rendario.Applications.SAL.Imaging
         /// <param name="grabSettings">The grab settings.</param>
         /// <returns>Image.</returns>
         [TagAttribute(Constants.SalInterfaceMethod)]
-        public Rendario.Imaging.AdornedImage GrabBigImage(ImageGrabSettings grabSettings)
+        public AdornedImage GrabBigImage(ImageGrabSettings grabSettings)
         {
             // Large grabs are served exactly like normal grabs.
             return this.GrabImage(grabSettings);
@@ -752,7 +752,7 @@ namespace Rendario.Applications.SAL.Imaging
             Bitmap fullImage = DataSimulation.GetElectronImage();
             // Every call returns a new image with a new dummy memento. Validation, frame count,
             // timeout and bit depth are not used.
-            return new AdornedImage(new Rendario.Imaging.RawImage(fullImage), this.GetDummyMemento()) { IsValidRendarioImage = true };
+            return new AdornedImage(new RawImage(fullImage), this.GetDummyMemento()) { IsValidRendarioImage = true };
         }
 
         public AdornedImage GetImage(GetImageValidation val, int framecount, double timeout)
@@ -793,7 +793,7 @@ namespace Rendario.Applications.SAL.Imaging
                 }
             }
 
-            AdornedImage img = new AdornedImage(new Rendario.Imaging.RawImage(fullImage), this.GetDummyMemento());
+            AdornedImage img = new AdornedImage(new RawImage(fullImage), this.GetDummyMemento());
             img.IsValidRendarioImage = true;
             // Fresh metadata replaces whatever came with the memento, so only FilterFrameCount is
             // set.
@@ -827,7 +827,7 @@ namespace Rendario.Applications.SAL.Imaging
         {
             Bitmap fullImage = DataSimulation.GetElectronImage();
 
-            Rendario.Imaging.RawImage image = new Rendario.Imaging.RawImage(fullImage);
+            RawImage image = new RawImage(fullImage);
             // The crop uses the stored scan resolution, starting from the image origin.
             image = ImgProc.GetIRawImageProcessing().Conversions.Copy(image, new Rectangle(0, 0, this.scanSettings.ScanResolution.Width, this.scanSettings.ScanResolution.Height));
 
@@ -843,7 +843,7 @@ namespace Rendario.Applications.SAL.Imaging
         {
             //// Simulation code...
             Bitmap fullImage = DataSimulation.GetElectronImage();
-            Rendario.Imaging.RawImage image = new Rendario.Imaging.RawImage(fullImage);
+            RawImage image = new RawImage(fullImage);
             image = ImgProc.GetIRawImageProcessing().Conversions.Copy(image, new Rectangle(0, 0, this.scanSettings.ScanResolution.Width, this.scanSettings.ScanResolution.Height));
             return image;
         }                       
